@@ -94,7 +94,7 @@ namespace Ralridex.OutlookAIReply
             // arguments.
             var info = new ProcessStartInfo(path, "--ai-worker " + arguments);
             info.WorkingDirectory = directory; info.UseShellExecute = false; info.CreateNoWindow = true;
-            Process.Start(info);
+            Process.Start(info)?.Dispose();
         }
     }
 }
