@@ -57,7 +57,7 @@ namespace Ralridex.OutlookAIReply
                 string entry = mail != null ? mail.EntryID : meeting != null ? meeting.EntryID : null;
                 // Parent is read as object because the folder test is done once below, whichever
                 // item type matched.
-                object parent = mail != null ? (object)mail.Parent : meeting != null ? (object)meeting.Parent : null;
+                object parent = mail != null ? mail.Parent : meeting != null ? meeting.Parent : null;
                 if (entry == null) throw new InvalidOperationException("Select an email message.");
                 var folder = parent as Microsoft.Office.Interop.Outlook.MAPIFolder;
                 if (folder == null) throw new InvalidOperationException("Outlook could not identify the message store.");
